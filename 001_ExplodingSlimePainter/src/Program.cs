@@ -1,0 +1,17 @@
+namespace ExplodingSlimePainter
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main( string[] args )
+        {
+            // Run blocks until the game exits; using then disposes it.
+            using( ExplodingSlimePainter game = new ExplodingSlimePainter() )
+            {
+                game.Run();
+            }
+        }
+    }
+}
