@@ -366,7 +366,7 @@ namespace ExplodingSlimePainter
         /// </summary>
         private static void LoadWorld( string LevelName )
         {
-            string fullPath = "Content\\Levels\\" + LevelName + ".xml";
+            string fullPath = System.IO.Path.Combine( "Content", "Levels", LevelName + ".xml" );
             XmlDocument doc = new XmlDocument();
             doc.Load( fullPath );
             LoadWorld( doc );

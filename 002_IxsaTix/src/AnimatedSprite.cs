@@ -145,6 +145,11 @@ namespace IxsaTix
             }
         }
         
+        public void Draw(SpriteBatch spriteBatch, Vector2 pos, float angle, float radius, Color color)
+        {
+            Draw(spriteBatch, pos, angle, radius, color, false, Vector2.One, Matrix.Identity, false);
+        }
+        
         public void Draw(SpriteBatch spriteBatch, Vector2 pos, float angle, float radius, Color color, bool additive, Vector2 SpriteScale2D, Matrix transformation, bool Swap)
         {
             // A finished clip not yet cleared by Update draws nothing for that frame.
