@@ -68,9 +68,8 @@ namespace ExplodingSlimePainter
             float DistanceToCover = (Velocity.Length() * (float)dt);
             for (float MovedDistance = 0.0f; MovedDistance < DistanceToCover; )
             {
-                // Step stays at 1 even on the last pass, so the total distance can overshoot
-                // DistanceToCover by less than one unit.
-                float Step = Math.Min(DistanceToCover, 1.0f);
+                // The last step is only what is left, so the total distance is DistanceToCover.
+                float Step = Math.Min(DistanceToCover - MovedDistance, 1.0f);
                 MovedDistance += Step;
 
                 // Save the last normalized direction if we're moving

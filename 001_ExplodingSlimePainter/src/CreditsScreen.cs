@@ -49,7 +49,7 @@ namespace ExplodingSlimePainter
             }
             if(SharedGlobals.IM.IsMenuSelect())
             {
-                System.Diagnostics.Process.Start("http://www.trianglegamejam.com/");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.trianglegamejam.com/") { UseShellExecute = true });
             }
         }
 

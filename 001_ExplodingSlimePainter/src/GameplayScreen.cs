@@ -517,8 +517,8 @@ namespace ExplodingSlimePainter
         {
             int maxAttempts = 50;
             SimpleSlime slime = new SimpleSlime();
-            // The counter goes up before placement, and an unplaced slime is unregistered without
-            // lowering it, so failed spawns still count toward the 22 cap.
+            // The counter goes up before placement; an unplaced slime is unregistered and taken off
+            // it again.
             WorldManager.CurrentAliveSlimes++;
             int numAttempts = 0;
             bool isOk = false;
@@ -544,6 +544,7 @@ namespace ExplodingSlimePainter
             if (numAttempts >= maxAttempts)
             {
                 WorldManager.UnregisterEntity(slime);
+                WorldManager.CurrentAliveSlimes--;
             }
         }
 

@@ -60,8 +60,8 @@ namespace ExplodingSlimePainter
         }
 
         /// <summary>
-        /// Drops every entity and the old collision state before the level is loaded, so nothing
-        /// from the previous round stays registered. The 150 here is a separate literal from
+        /// Drops every entity, the old collision state and the slime count before the level is
+        /// loaded, so nothing from the previous round stays registered. The 150 here is a separate literal from
         /// Constants.TotalTime.
         /// </summary>
         public static void Reset()
@@ -72,6 +72,7 @@ namespace ExplodingSlimePainter
             EntitiesToAdd.Clear();
             LoadWorld("Level");
             TimeRemaining = 150.0f;
+            CurrentAliveSlimes = 0;
         }
 
         /// <summary>
