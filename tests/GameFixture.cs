@@ -53,10 +53,11 @@ namespace Tests
             Step();
         }
 
-        /// <summary>Back to the title with the main menu over it, on its first item.</summary>
+        /// <summary>Back to the title with the main menu over it, on its first item, no key down.</summary>
         public void ToMainMenu()
         {
             SharedGlobals.GameQuitRequested = false;
+            SetKeysDown();
             GameModeManager.PopToMenu(Globals.TitleScreen);
             GameplayScreen.MainMenu.Menu.MenuItemIndex = 0;
             Step();

@@ -219,5 +219,125 @@ namespace Tests
             Assert.Equal(AvatarAnimationPreset.MaleSurprised, new BuiltinAnimation(AvatarAnimationPreset.FemaleShocked, true, true).MyPreset);
             Assert.Equal(AvatarAnimationPreset.FemaleShocked, new BuiltinAnimation(AvatarAnimationPreset.MaleSurprised, false, true).MyPreset);
         }
+
+        private class Recorder : GameMode
+        {
+            public string Name;
+            public bool Exclusive;
+            public List<string> Log;
+
+            public override void Update(GameTime gameTime)
+            {
+                Log.Add(Name + " update");
+            }
+
+            public override void UpdateInput(GameTime gameTime)
+            {
+                Log.Add(Name + " input");
+            }
+
+            public override void Draw(GameTime gameTime)
+            {
+                Log.Add(Name + " draw");
+            }
+
+            public override void EnterState()
+            {
+                Log.Add(Name + " enter");
+            }
+
+            public override bool IsExclusive()
+            {
+                return Exclusive;
+            }
+        }
+
+        [Fact]
+        public void ScreenStack_UpdatesTheTopOnlyAndDrawsFromTheHighestExclusiveUp()
+        {
+            List<string> log = new List<string>();
+            Recorder a = new Recorder { Name = "a", Exclusive = true, Log = log };
+            Recorder b = new Recorder { Name = "b", Exclusive = true, Log = log };
+            Recorder c = new Recorder { Name = "c", Log = log };
+            Recorder d = new Recorder { Name = "d", Log = log };
+            foreach (Recorder mode in new[] { a, b, c, d })
+            {
+                GameModeManager.PushMenu(mode);
+            }
+            GameModeManager.Update(new GameTime());
+            GameModeManager.Draw(new GameTime());
+            Assert.Equal(new[] { "a enter", "b enter", "c enter", "d enter", "d input", "d update", "b draw", "c draw", "d draw" }, log);
+            GameModeManager.PopToMenu(b);
+            Assert.Same(b, GameModeManager.TopMenu());
+            GameModeManager.PopMenu();
+            Assert.Same(a, GameModeManager.TopMenu());
+        }
+
+        /// <summary>
+        /// The box around what the text draws, and whether any of it is the colour asked for.
+        /// </summary>
+        private static Rectangle Ink(string text, float boxWidth, Func<Color, bool> wanted, out bool found)
+        {
+            GraphicsDevice gd = SharedGlobals.GraphicsDevice;
+            RenderTarget2D target = new RenderTarget2D(gd, 800, 300);
+            gd.SetRenderTarget(target);
+            gd.Clear(Color.Transparent);
+            UIHelper.Begin();
+            PrettyString pretty = new PrettyString(text);
+            if (boxWidth > 0)
+            {
+                pretty.DrawBoxed(0, 0, boxWidth, 300);
+            }
+            else
+            {
+                pretty.Draw(Vector2.Zero);
+            }
+            UIHelper.End();
+            gd.SetRenderTarget(null);
+            Color[] pixels = new Color[800 * 300];
+            target.GetData(pixels);
+            target.Dispose();
+            int left = 800, top = 300, right = -1, bottom = -1;
+            found = false;
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                if (pixels[i].A > 0)
+                {
+                    left = Math.Min(left, i % 800);
+                    right = Math.Max(right, i % 800);
+                    top = Math.Min(top, i / 800);
+                    bottom = Math.Max(bottom, i / 800);
+                    found |= wanted(pixels[i]);
+                }
+            }
+            return new Rectangle(left, top, right - left + 1, bottom - top + 1);
+        }
+
+        [Fact]
+        public void PrettyString_TagsColourBreakAndChangeFontWithoutBeingPrinted()
+        {
+            bool red, green, any;
+            Func<Color, bool> isRed = (c) => c.R > 200 && c.G < 60 && c.B < 60;
+            Rectangle plain = Ink("Slime", 0, isRed, out red);
+            Assert.False(red);
+            Rectangle tagged = Ink("[Red]Sli[/Red]me[DefaultColor]", 0, isRed, out red);
+            Assert.True(red);
+            Assert.Equal(plain.Width, tagged.Width);
+
+            Rectangle broken = Ink("Sli[BREAK]me", 0, isRed, out any);
+            Assert.True(broken.Height > plain.Height + SharedGlobals.MenuFont.LineSpacing / 2);
+            Assert.True(broken.Width < plain.Width);
+            Assert.True(Ink("[LargeFont]Slime", 0, isRed, out any).Width > plain.Width);
+            Assert.True(Ink("[SmallFont]Slime", 0, isRed, out any).Width < plain.Width);
+
+            Ink("[A]", 0, (c) => c.G > 100 && c.R < 60 && c.B < 60, out green);
+            Assert.True(green);
+            Assert.True(Ink("[Purple]", 0, isRed, out any).Width > plain.Width);
+
+            Rectangle wide = Ink("paint every rock and the fort", 760, isRed, out any);
+            Rectangle narrow = Ink("paint every rock and the fort", 200, isRed, out any);
+            Assert.True(narrow.Height > wide.Height * 2);
+            Assert.True(wide.Left > 0);
+        }
     }
 }
