@@ -24,6 +24,7 @@ namespace Tests
         private GameplayScreen StartRound(int menuItem)
         {
             Game.ToMainMenu();
+            WorldManager.Rnd = new Random(7);
             for (int i = 0; i < menuItem; i++)
             {
                 Game.Press(Keys.Down);

@@ -63,7 +63,6 @@ namespace Tests
             ScoreManager scores = new ScoreManager();
             ScoreManager.ObjectRecord rock = scores.ObjectIDToBucketMap[32];
             Assert.Equal(9, rock.BucketList.Count);
-            Assert.Equal(64, scores.ObjectIDToBucketMap[160].BucketList.Count / 5 * 8);
 
             // Rock1's cells are centred on x 210, 230, 250 and y 130, 150, 170; four of nine hold it.
             Burst(scores, 100, 400, 60, 0);

@@ -66,40 +66,42 @@ namespace IxsaTix
             return false;
         }
         
+        /// <summary>
+        /// A new press of the key or of either button.
+        /// </summary>
+        private bool IsNewPress(Keys key, Buttons button, Buttons otherButton, PlayerIndex? player)
+        {
+            return IsNewKeyPress(key) || IsNewButtonPress(button, player) || IsNewButtonPress(otherButton, player);
+        }
+        
         public bool IsMenuSelect(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Enter) || IsNewKeyPress(Keys.Space) 
-                        || IsNewButtonPress(Buttons.A, player) || IsNewButtonPress(Buttons.Start, player);
+            return IsNewKeyPress(Keys.Space) || IsNewPress(Keys.Enter, Buttons.A, Buttons.Start, player);
         }
         
         public bool IsMenuCancel(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Escape) 
-                        || IsNewButtonPress(Buttons.B, player) || IsNewButtonPress(Buttons.Back, player);
+            return IsNewPress(Keys.Escape, Buttons.B, Buttons.Back, player);
         }
         
         public bool IsMenuUp(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Up) 
-                        || IsNewButtonPress(Buttons.DPadUp, player) || IsNewButtonPress(Buttons.LeftThumbstickUp, player);
+            return IsNewPress(Keys.Up, Buttons.DPadUp, Buttons.LeftThumbstickUp, player);
         }
         
         public bool IsMenuDown(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Down) 
-                        || IsNewButtonPress(Buttons.DPadDown, player) || IsNewButtonPress(Buttons.LeftThumbstickDown, player);
+            return IsNewPress(Keys.Down, Buttons.DPadDown, Buttons.LeftThumbstickDown, player);
         }
         
         public bool IsMenuLeft(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Left) 
-                        || IsNewButtonPress(Buttons.DPadLeft, player) || IsNewButtonPress(Buttons.LeftThumbstickLeft, player);
+            return IsNewPress(Keys.Left, Buttons.DPadLeft, Buttons.LeftThumbstickLeft, player);
         }
         
         public bool IsMenuRight(PlayerIndex? player = null)
         {
-            return IsNewKeyPress(Keys.Right) 
-                        || IsNewButtonPress(Buttons.DPadRight, player) || IsNewButtonPress(Buttons.LeftThumbstickRight, player);
+            return IsNewPress(Keys.Right, Buttons.DPadRight, Buttons.LeftThumbstickRight, player);
         }
     }
 }
