@@ -61,8 +61,8 @@ namespace ExplodingSlimePainter
 
         /// <summary>
         /// Drops every entity, the old collision state and the slime count before the level is
-        /// loaded, so nothing from the previous round stays registered. The 150 here is a separate literal from
-        /// Constants.TotalTime.
+        /// loaded, so nothing from the previous round stays registered. The 150 here is a separate
+        /// literal from Constants.TotalTime.
         /// </summary>
         public static void Reset()
         {
