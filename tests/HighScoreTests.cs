@@ -24,6 +24,10 @@ namespace Tests
             Assert.Equal(new[] { 500, 300 }, HighScoreSystem.HighScores);
             Assert.Equal(1, HighScoreSystem.InsertScore(400));
             Assert.Equal(new[] { "500", "400", "300" }, File.ReadAllLines("scores.txt"));
+
+            // The lines are read in full before the same file is written again.
+            FileEx.WriteAllLines("scores.txt", FileEx.ReadAllLines("scores.txt").Select(s => s + "0"));
+            Assert.Equal(new[] { "5000", "4000", "3000" }, File.ReadAllLines("scores.txt"));
         }
 
         [Fact]

@@ -103,6 +103,7 @@ namespace Tests
             Assert.False(first.Charging);
             Game.SetKeysDown();
             Game.Step();
+            Assert.False(first.IsInvulnerableTo(second));
 
             first.PlayerScore = 5000000;
             second.PlayerScore = 9000000;

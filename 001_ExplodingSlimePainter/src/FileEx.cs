@@ -6,12 +6,11 @@ namespace ExplodingSlimePainter
     class FileEx
     {
         /// <summary>
-        /// File.ReadLines is lazy: the file is opened when enumeration starts, so errors surface
-        /// during enumeration.
+        /// Reads every line at once and closes the file, so the same file can be written next.
         /// </summary>
         public static IEnumerable<string> ReadAllLines( string Filename )
         {
-            return File.ReadLines( Filename );
+            return File.ReadAllLines( Filename );
         }
 
         public static void WriteAllLines( string Filename, IEnumerable<string> Lines )

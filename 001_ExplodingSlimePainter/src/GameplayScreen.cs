@@ -541,7 +541,7 @@ namespace ExplodingSlimePainter
                 isOk = farEnoughAway && isWalkableColor;
             } while (!isOk && numAttempts < maxAttempts);
 
-            if (numAttempts >= maxAttempts)
+            if (!isOk)
             {
                 WorldManager.UnregisterEntity(slime);
                 WorldManager.CurrentAliveSlimes--;

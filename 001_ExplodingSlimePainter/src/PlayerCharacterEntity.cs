@@ -178,8 +178,8 @@ namespace ExplodingSlimePainter
 
         public override bool IsInvulnerableTo( BaseEntity e )
         {
-            // Defers to the other entity, passing this player.
-            return e.IsInvulnerableTo(this);
+            // Defers to the other entity, passing this player; another player would defer back.
+            return e is PlayerCharacterEntity ? base.IsInvulnerableTo(e) : e.IsInvulnerableTo(this);
         }
 
         public override void Render( SpriteBatch SB )

@@ -192,11 +192,10 @@ namespace ExplodingSlimePainter
             MaxY = Math.Min(BucketsHigh - 1, MaxY);
 
             float RadiusSquared = explosion.Radius * explosion.Radius;
-            // Upper bounds are exclusive, so the last row and column (index BucketsHigh-1,
-            // BucketsWide-1) are never painted here.
-            for(int i = MinY; i < MaxY; i++)
+            // Upper bounds are inclusive, so the last row and column can be painted too.
+            for(int i = MinY; i <= MaxY; i++)
             {
-                for(int j = MinX; j < MaxX; j++)
+                for(int j = MinX; j <= MaxX; j++)
                 {
                     float worldX = 0, worldY = 0;
                     GridCenterToWorld(j, i, ref worldX, ref worldY);

@@ -90,6 +90,8 @@ namespace ExplodingSlimePainter
             // Null canvases make the next frame start from an empty target.
             PaintCanvas[0] = null;
             PaintCanvas[1] = null;
+            RenderTarget[0].Dispose();
+            RenderTarget[1].Dispose();
             RenderTarget[0] = new RenderTarget2D(IxsaTix.SharedGlobals.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight);
             RenderTarget[1] = new RenderTarget2D(IxsaTix.SharedGlobals.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight);
         }

@@ -256,12 +256,12 @@ namespace ExplodingSlimePainter
             SB.Begin();
             float xcntf = (SharedGlobals.ScreenWidth + MyTileWidth - 1)/MyTileWidth;
             float ycntf = (SharedGlobals.ScreenWidth + MyTileHeight - 1)/MyTileHeight;
-            for( int y = 0 - 2; y < MyTerrainHeight + 2; ++y )
+            for( int y = 0; y < MyTerrainHeight; ++y )
             {
-                for( int x = 0 - 2; x < MyTerrainWidth + 2; ++x )
+                for( int x = 0; x < MyTerrainWidth; ++x )
                 {
                     TerrainCell C = Terrain[x + y*MyTerrainWidth];
-                    Vector2 v = new Vector2( x*MyTileWidth, y*MyTileWidth );
+                    Vector2 v = new Vector2( x*MyTileWidth, y*MyTileHeight );
                     v.X -= ViewX;
                     v.Y -= ViewY;
                     UIHelper.Batch.Draw( C.BackgroundTile, v, Color.White );

@@ -234,6 +234,10 @@ namespace IxsaTix
             {
                 MyDescription = value;
                 // A new renderer starts loading again; animations pause until it reports Ready.
+                if (avatarRenderer != null)
+                {
+                    avatarRenderer.Dispose();
+                }
                 avatarRenderer = new AvatarRenderer(MyDescription);
             }
         }

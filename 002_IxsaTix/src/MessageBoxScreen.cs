@@ -70,8 +70,7 @@ namespace IxsaTix
         
         public override void Update(GameTime gameTime)
         {
-            // Select and cancel are checked in the same frame; if both register, PopMenu runs
-            // twice and both handlers fire.
+            // Select wins when select and cancel register in the same frame.
             if (SharedGlobals.IM.IsMenuSelect(SharedGlobals.ActivePlayerIndex))
             {
                 GameModeManager.PopMenu();
@@ -80,7 +79,7 @@ namespace IxsaTix
                     OnMessageAccepted(this);
                 }
             }
-            if (CanCancel)
+            else if (CanCancel)
             {
                 if (SharedGlobals.IM.IsMenuCancel(SharedGlobals.ActivePlayerIndex))
                 {

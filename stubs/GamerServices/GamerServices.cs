@@ -75,7 +75,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     }
 
     /// <summary>Stand-in: draws nothing and is ready at once.</summary>
-    public class AvatarRenderer
+    public class AvatarRenderer : IDisposable
     {
         public Matrix World;
         public Matrix View;
@@ -91,6 +91,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         public void Draw(IList<Matrix> boneTransforms, AvatarExpression expression)
+        {
+        }
+
+        /// <summary>Holds nothing to release.</summary>
+        public void Dispose()
         {
         }
     }
