@@ -350,7 +350,7 @@ namespace ExplodingSlimePainter
         public override void Update(GameTime gameTime)
         {
             // Frame time in seconds, used to count down the round, spawn and score timers.
-            float PacingAlpha = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float ElapsedSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             base.Update(gameTime);
             MoveSlimeFromBorders();
@@ -402,8 +402,8 @@ namespace ExplodingSlimePainter
                 CreateSlime();
             }
 
-            WorldManager.TimeRemaining -= PacingAlpha;
-            EnemySpawnCooldownTimer -= PacingAlpha;
+            WorldManager.TimeRemaining -= ElapsedSeconds;
+            EnemySpawnCooldownTimer -= ElapsedSeconds;
 
             // While fewer than 22 slimes are alive, a batch of 1 to 3 spawns after a random wait
             // of 0.5 to 4.2 seconds.
@@ -417,7 +417,7 @@ namespace ExplodingSlimePainter
                 }
             }
 
-            ScoreCheckTimer -= PacingAlpha;
+            ScoreCheckTimer -= ElapsedSeconds;
             if (ScoreCheckTimer <= 0)
             {
                 // Adding instead of resetting keeps the four-second period even when a frame
@@ -621,10 +621,9 @@ namespace ExplodingSlimePainter
                     knight.Velocity = move * MathHelper.Lerp(100, 50, knight.ChargeAlpha);
                 }
 
-                // Make a noammal 'hold still' mode.
-                GamePadState SmoovulatedState = GamePad.GetState(knight.Index);
+                // Make a normal 'hold still' mode.
                 // Holding either trigger stops the knight, for example to aim a kick.
-                if ((SmoovulatedState.Triggers.Left > 0) || (GamePad.GetState(knight.Index).Triggers.Right > 0))
+                if ((state.Triggers.Left > 0) || (state.Triggers.Right > 0))
                 {
                     knight.Velocity = Vector2.Zero;
                 }

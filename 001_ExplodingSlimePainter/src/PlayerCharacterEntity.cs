@@ -24,7 +24,7 @@ namespace ExplodingSlimePainter
         private float timeTicks;
 
         public bool AltStaticSprite;
-        private float WhateverIDontCareAnymore = -48f;
+        private float SpriteOffsetY = -48f;
 
         public PlayerIndex Index;
         public int slimeControlIndex;
@@ -73,12 +73,10 @@ namespace ExplodingSlimePainter
 
                 // Rises from 0.25 with no charge to 1.0 at full; e.g. ChargeAlpha 0.5 gives
                 // 0.5^0.8 ≈ 0.574, times 0.75 plus 0.25 ≈ 0.68.
-                float pitch = (float) Math.Pow(ChargeAlpha, 0.8f)*(1.0f - 0.25f)
+                float volume = (float) Math.Pow(ChargeAlpha, 0.8f)*(1.0f - 0.25f)
                     + 0.25f;
-                float pitchVar = (float)WorldManager.GetRangedRandom(-0.2f, 0.2f);
-                // SoundEffect.Play takes volume, pitch, pan, so the first value sets volume and
-                // the random value shifts pitch by up to 0.2.
-                Globals.PunchKick.Play(pitch, pitchVar, 0.0f);
+                float pitch = (float)WorldManager.GetRangedRandom(-0.2f, 0.2f);
+                Globals.PunchKick.Play(volume, pitch, 0.0f);
             }
 
 			if (SharedGlobals.IM.IsKeyDown(pullKey) || GamePad.GetState(Index).IsButtonDown(Buttons.X))
@@ -185,7 +183,7 @@ namespace ExplodingSlimePainter
         public override void Render( SpriteBatch SB )
         {
             Vector2 v = GetScreenSpacePosition();
-            v.Y += WhateverIDontCareAnymore;
+            v.Y += SpriteOffsetY;
 	        if( isPullingSlimes )
 	        {
                 isPullingSlimes = false;

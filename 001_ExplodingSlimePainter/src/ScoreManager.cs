@@ -351,14 +351,13 @@ namespace ExplodingSlimePainter
 
                 // compute the winning color (this is done so if multiple colors pass the threshold, instead of taking the first highest, it takes the most highest so you don't get multiple colors)
                 record.QuorumColorIndex = -1;
-                // Holds the best count so far, not an index; strict > means a tie keeps the lower
-                // colour index.
-                int QuorumMaxColorIndex = 0;
+                // Strict > means a tie keeps the lower colour index.
+                int QuorumMaxColorCount = 0;
                 for (int i = 0; i < 3; i++)
                 {
-                    if (record.ColorSums[i] >= ThresholdMin && record.ColorSums[i] > QuorumMaxColorIndex)
+                    if (record.ColorSums[i] >= ThresholdMin && record.ColorSums[i] > QuorumMaxColorCount)
                     {
-                        QuorumMaxColorIndex = record.ColorSums[i];
+                        QuorumMaxColorCount = record.ColorSums[i];
                         record.QuorumColorIndex = i;
                     }
                 }

@@ -234,12 +234,12 @@ namespace ExplodingSlimePainter
                     this.z = 0.0f;
                     TimeAtImpact = TimeSpentAlive;
 
-                    float Pitch = (float)WorldManager.GetRangedRandom(0.1f, 0.6f);
-                    float Volume = (float)WorldManager.GetRangedRandom(-0.5, 0.4f);
+                    float Volume = (float)WorldManager.GetRangedRandom(0.1f, 0.6f);
+                    float Pitch = (float)WorldManager.GetRangedRandom(-0.5, 0.4f);
 
                     // Maps X across a 1280-wide field to a pan from -1 to 1; 640 is centered.
                     float RelativeX = (Position.X - 640) / 640;
-                    Globals.WobbleTwang.Play(Pitch, Volume, RelativeX);
+                    Globals.WobbleTwang.Play(Volume, Pitch, RelativeX);
                 }
             }
 

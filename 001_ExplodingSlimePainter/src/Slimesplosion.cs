@@ -30,8 +30,8 @@ namespace ExplodingSlimePainter
             {
                 float DurationNormal = (float)(WorldManager.Rnd.NextDouble());
                 float Duration = 0.1f + DurationNormal * 0.5f;
-                float BaseHeight = (float)(WorldManager.Rnd.NextDouble());
-                float Velocity = 32.0f + BaseHeight * 35.0f;
+                float DistanceNormal = (float)(WorldManager.Rnd.NextDouble());
+                float Distance = 32.0f + DistanceNormal * 35.0f;
                 // Longer blobs rise higher: Duration 0.1..0.6 maps to height about 13..80.
                 float HeightVariation = Duration / 0.6f;
                 float ActualHeight = 80 * HeightVariation;
@@ -40,9 +40,9 @@ namespace ExplodingSlimePainter
                 Slimesplosion s = new Slimesplosion();
                 s.Init(x, y, color, colorType, Duration, ActualHeight, Radii);
                 float Angle = (i / (float)NumToSpawn) * 2 * (float)Math.PI;
-                // Speed is divided by duration so every blob travels about Velocity units
+                // Speed is divided by duration so every blob travels about Distance units
                 // regardless of how long it lives.
-                s.Velocity = new Vector2((float)Math.Cos(Angle), (float)Math.Sin(Angle)) * (Velocity / Duration);
+                s.Velocity = new Vector2((float)Math.Cos(Angle), (float)Math.Sin(Angle)) * (Distance / Duration);
                 s.IgnoreWalkCollision = true;
             }
 
