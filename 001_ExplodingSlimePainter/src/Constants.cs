@@ -140,10 +140,6 @@ namespace ExplodingSlimePainter
         public const float UpgradeProximity = 1000.0f;
         public const float UpgradeAttractionRadius = 150.0f;
 
-        /// <summary>
-        /// WorldManager sets TimeRemaining from its own literal 150, so changing this alone does
-        /// not change the round length.
-        /// </summary>
         public const float TotalTime = 150.0f;
     }
 }

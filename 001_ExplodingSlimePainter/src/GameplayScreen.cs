@@ -64,7 +64,7 @@ namespace ExplodingSlimePainter
                 BodyScale.X = BodyScale.Y = 0.35f;
 
                 BaseScale = 0.35f;
-                TimeDelta = 0.016666668f;
+                TimeDelta = 1.0f / 60.0f;
 
                 // CurrentBob advances by a fixed 1/60 s step per drawn selected item rather than
                 // by real frame time, so the bob speed follows the draw rate.
@@ -189,7 +189,7 @@ namespace ExplodingSlimePainter
             WorldManager.ViewY = 0;
 
             // The first held-paint score is paid out four seconds into the round.
-            ScoreCheckTimer = 4;
+            ScoreCheckTimer = Constants.ScoreCheckInterval;
 
             CreateKnights();
 
@@ -202,7 +202,7 @@ namespace ExplodingSlimePainter
             IsSpreadfire = false;
 
             // Every round opens with 12 slimes; later ones come from the spawn timer in Update.
-            for (int i = 0; i < (int)12.0f; ++i)
+            for (int i = 0; i < (int)Constants.SlimesSpawnedInitally; ++i)
             {
                 SpawnEnemy();
             }
@@ -225,7 +225,7 @@ namespace ExplodingSlimePainter
             Knight1 = new PlayerCharacterEntity(pos);
             // slimeControlIndex picks the colour from SlimeColors for the arrow and score text,
             // and the colour whose held paint earns that player points.
-            Knight1.slimeControlIndex = 2;
+            Knight1.slimeControlIndex = Globals.RedIndex;
             // Knight2 stays null in one-player mode, and every later use of Knight2 is guarded by
             // IsTwoPlayer or a null check.
             Knight2 = null;
@@ -235,7 +235,7 @@ namespace ExplodingSlimePainter
                 Knight2 = new PlayerCharacterEntity(pos);
                 Knight2.kickKey = Keys.Space;
                 Knight2.pullKey = Keys.LeftShift;
-                Knight2.slimeControlIndex = 0;
+                Knight2.slimeControlIndex = Globals.BlueIndex;
                 Knight2.AltStaticSprite = true;
                 Knight2.Index = PlayerIndex.Two;
             }
@@ -326,16 +326,16 @@ namespace ExplodingSlimePainter
             Vector2 arrowOrigin = new Vector2(Globals.Aimer.Width / 2, Globals.Aimer.Height / 2);
             // The arrow sits 48 pixels ahead of the knight and 16 up, at the same point KickSlimes
             // uses as the blast centre, so it shows where a kick will land.
-            Vector2 pos = Knight1.Position + (Knight1.NormalizedDirection * 48);
-            pos.Y -= 16;
+            Vector2 pos = Knight1.Position + (Knight1.NormalizedDirection * Constants.PlayerReach);
+            pos.Y -= Constants.PlayerKickForceArrowVerticalOffset;
             Globals.SpriteBatch.Draw(Globals.Aimer, pos, null, Globals.SlimeColors[Knight1.slimeControlIndex],
                 K1ArrowAngle + MathHelper.PiOver2, arrowOrigin, arrowS, SpriteEffects.None, 1);
 
             if (IsTwoPlayer)
             {
 
-                Vector2 pos2 = Knight2.Position + (Knight2.NormalizedDirection * 48);
-                pos2.Y -= 16;
+                Vector2 pos2 = Knight2.Position + (Knight2.NormalizedDirection * Constants.PlayerReach);
+                pos2.Y -= Constants.PlayerKickForceArrowVerticalOffset;
                 Globals.SpriteBatch.Draw(Globals.Aimer, pos2, null, Globals.SlimeColors[Knight2.slimeControlIndex],
                     K2ArrowAngle + MathHelper.PiOver2, arrowOrigin, arrowS, SpriteEffects.None, 1);
             }
@@ -407,7 +407,7 @@ namespace ExplodingSlimePainter
 
             // While fewer than 22 slimes are alive, a batch of 1 to 3 spawns after a random wait
             // of 0.5 to 4.2 seconds.
-            if (EnemySpawnCooldownTimer < 0 && WorldManager.CurrentAliveSlimes < 22)
+            if (EnemySpawnCooldownTimer < 0 && WorldManager.CurrentAliveSlimes < Constants.SlimeSpawnCap)
             {
                 EnemySpawnCooldownTimer = (float)(WorldManager.Rnd.NextDouble() * 3.7f + .5f);
                 int NumToSpawn = WorldManager.Rnd.Next(3);
@@ -422,7 +422,7 @@ namespace ExplodingSlimePainter
             {
                 // Adding instead of resetting keeps the four-second period even when a frame
                 // overshoots, for example -0.1 gives 3.9.
-                ScoreCheckTimer += 4;
+                ScoreCheckTimer += Constants.ScoreCheckInterval;
                 Knight1.PlayerScore += Globals.ScoreMgr.GetHeldScoreAmount(Knight1.slimeControlIndex);
                 if (IsTwoPlayer)
                 {
@@ -467,26 +467,26 @@ namespace ExplodingSlimePainter
                 if(slime.Position.X < WorldManager.WorldWidth * 0.05f)
                 {
                     slime.Position.X = WorldManager.WorldWidth * 0.05f + 1;
-                    slime.Velocity = new Vector2(Math.Abs(slime.NormalizedDirection.X), slime.NormalizedDirection.Y) * 120;
+                    slime.Velocity = new Vector2(Math.Abs(slime.NormalizedDirection.X), slime.NormalizedDirection.Y) * Constants.SlimeMoveSpeed;
                     slime.ForceEnableThink();
                 }
                 else if (slime.Position.X > WorldManager.WorldWidth * 0.95f)
                 {
                     slime.Position.X = WorldManager.WorldWidth * 0.95f - 1;
-                    slime.Velocity = new Vector2(-Math.Abs(slime.NormalizedDirection.X), slime.NormalizedDirection.Y) * 120;
+                    slime.Velocity = new Vector2(-Math.Abs(slime.NormalizedDirection.X), slime.NormalizedDirection.Y) * Constants.SlimeMoveSpeed;
                     slime.ForceEnableThink();
                 }
 
                 if (slime.Position.Y < WorldManager.WorldHeight * 0.05f)
                 {
                     slime.Position.Y = WorldManager.WorldHeight * 0.05f + 1;
-                    slime.Velocity = new Vector2(slime.NormalizedDirection.X, Math.Abs(slime.NormalizedDirection.Y)) * 120;
+                    slime.Velocity = new Vector2(slime.NormalizedDirection.X, Math.Abs(slime.NormalizedDirection.Y)) * Constants.SlimeMoveSpeed;
                     slime.ForceEnableThink();
                 }
                 else if (slime.Position.Y > WorldManager.WorldHeight * 0.95f)
                 {
                     slime.Position.Y = WorldManager.WorldHeight * 0.95f - 1;
-                    slime.Velocity = new Vector2(slime.NormalizedDirection.X, -Math.Abs(slime.NormalizedDirection.Y)) * 120;
+                    slime.Velocity = new Vector2(slime.NormalizedDirection.X, -Math.Abs(slime.NormalizedDirection.Y)) * Constants.SlimeMoveSpeed;
                     slime.ForceEnableThink();
                 }
             }
@@ -494,11 +494,11 @@ namespace ExplodingSlimePainter
 
         public void KickSlimes(PlayerCharacterEntity knight)
         {
-            Vector2 CenterOfBlast = knight.Position + (knight.NormalizedDirection * 48);
-            CenterOfBlast.Y -= 16;
+            Vector2 CenterOfBlast = knight.Position + (knight.NormalizedDirection * Constants.PlayerReach);
+            CenterOfBlast.Y -= Constants.PlayerKickForceArrowVerticalOffset;
             // Visible slimes within 70 units of the blast point are launched at speeds from 200 to
             // 800, rising with charge.
-            List<SimpleSlime> slimesNearPlayer = WorldManager.GetEntitiesNear<SimpleSlime>(CenterOfBlast, 70);
+            List<SimpleSlime> slimesNearPlayer = WorldManager.GetEntitiesNear<SimpleSlime>(CenterOfBlast, Constants.KickImpactRadius);
             foreach(SimpleSlime item in slimesNearPlayer)
             {
                 if (item.Visible)
@@ -506,7 +506,7 @@ namespace ExplodingSlimePainter
                     item.KickingCharacter = knight;
                     item.wasKicked = true;
                     item.LastKickTime = item.TimeSpentAlive;
-                    item.Velocity = knight.NormalizedDirection * MathHelper.Lerp(200, 800, knight.ChargeAlpha);
+                    item.Velocity = knight.NormalizedDirection * MathHelper.Lerp(Constants.KickMinSpeed, Constants.KickMaxSpeed, knight.ChargeAlpha);
                     item.ForceEnableThink();
                 }
             }
@@ -531,10 +531,10 @@ namespace ExplodingSlimePainter
                     (float)WorldManager.Rnd.NextDouble() * WorldManager.WorldWidth,
                     (float)WorldManager.Rnd.NextDouble() * WorldManager.WorldHeight);
 
-                bool farEnoughAway = (WorldManager.GetDistance(slime, Knight1) >= 100);
+                bool farEnoughAway = (WorldManager.GetDistance(slime, Knight1) >= Constants.EnemySpawnMinimumDistance);
                 if (Knight2 != null)
                 {
-                    farEnoughAway &= (WorldManager.GetDistance(slime, Knight2) >= 100);
+                    farEnoughAway &= (WorldManager.GetDistance(slime, Knight2) >= Constants.EnemySpawnMinimumDistance);
                 }
                 bool isWalkableColor = Globals.CanWalkAtLocation(slime.Position.X, slime.Position.Y + slime.GetOffsetY());
 
@@ -576,12 +576,12 @@ namespace ExplodingSlimePainter
 
             if (!knight.Charging)
             {
-                knight.Velocity = 200f * move;
+                knight.Velocity = Constants.PlayerWalkSpeed * move;
             }
             else
             {
                 // While charging, the knight slows from 100 to 50 as the charge builds.
-                knight.Velocity = move * MathHelper.Lerp(100, 50, knight.ChargeAlpha);
+                knight.Velocity = move * MathHelper.Lerp(Constants.ChargeMinSpeed, Constants.ChargeMaxSpeed, knight.ChargeAlpha);
             }
         }
         
@@ -614,11 +614,11 @@ namespace ExplodingSlimePainter
 
                 if (!knight.Charging)
                 {
-                    knight.Velocity = 200f * move;
+                    knight.Velocity = Constants.PlayerWalkSpeed * move;
                 }
                 else
                 {
-                    knight.Velocity = move * MathHelper.Lerp(100, 50, knight.ChargeAlpha);
+                    knight.Velocity = move * MathHelper.Lerp(Constants.ChargeMinSpeed, Constants.ChargeMaxSpeed, knight.ChargeAlpha);
                 }
 
                 // Make a normal 'hold still' mode.

@@ -64,8 +64,8 @@ namespace ExplodingSlimePainter
                 Name = InName;
                 BucketList = new List<Point>();
                 MyThrehold = Thresh;
-                ColorSums = new int[3];
-                for (int i = 0; i < 3; i++)
+                ColorSums = new int[Constants.NumSlimeColors];
+                for (int i = 0; i < Constants.NumSlimeColors; i++)
                 {
                     ColorSums[i] = 0;
                 }
@@ -97,13 +97,13 @@ namespace ExplodingSlimePainter
         /// </summary>
         public ScoreManager()
         {
-            ColorStrings = new string[3];
+            ColorStrings = new string[Constants.NumSlimeColors];
             ColorStrings[0] = "Blue";
             ColorStrings[1] = "Green";
             ColorStrings[2] = "Red";
 
             Buckets = new ScoreBucket[BucketsWide, BucketsHigh];
-            Totals = new int[3];
+            Totals = new int[Constants.NumSlimeColors];
 
             Reset();
         }
@@ -111,13 +111,13 @@ namespace ExplodingSlimePainter
         public void LoadLevel()
         {
             ObjectIDToBucketMap.Clear();
-            ObjectIDToBucketMap.Add(32, new ObjectRecord("Rock1", 0.5f, 1000));
-            ObjectIDToBucketMap.Add(64, new ObjectRecord("Rock2", 0.5f, 1000));
-            ObjectIDToBucketMap.Add(96, new ObjectRecord("Rock3", 0.5f, 1000));
-            ObjectIDToBucketMap.Add(128, new ObjectRecord("Rock4", 0.5f, 1000));
+            ObjectIDToBucketMap.Add(32, new ObjectRecord("Rock1", 0.5f, Constants.PointsPerSecondRock));
+            ObjectIDToBucketMap.Add(64, new ObjectRecord("Rock2", 0.5f, Constants.PointsPerSecondRock));
+            ObjectIDToBucketMap.Add(96, new ObjectRecord("Rock3", 0.5f, Constants.PointsPerSecondRock));
+            ObjectIDToBucketMap.Add(128, new ObjectRecord("Rock4", 0.5f, Constants.PointsPerSecondRock));
 
-            ObjectIDToBucketMap.Add(160, new ObjectRecord("Fort", 0.4f, 4000));
-            ObjectIDToBucketMap.Add(192, new ObjectRecord("House", 0.3f, 6000));
+            ObjectIDToBucketMap.Add(160, new ObjectRecord("Fort", 0.4f, Constants.PointsPerSecondWall));
+            ObjectIDToBucketMap.Add(192, new ObjectRecord("House", 0.3f, Constants.PointsPerSecondHouse));
 
             // Every cell is rebuilt here, so any painting from a previous round is wiped.
             for(int i = 0; i < BucketsHigh; i++)
@@ -162,7 +162,7 @@ namespace ExplodingSlimePainter
 
         public void Reset()
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Constants.NumSlimeColors; i++)
             {
                 Totals[i] = 0;
             }
@@ -306,7 +306,7 @@ namespace ExplodingSlimePainter
         /// </summary>
         public void ComputeTotals()
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Constants.NumSlimeColors; i++)
             {
                 Totals[i] = 0;
             }
@@ -315,7 +315,7 @@ namespace ExplodingSlimePainter
             {
                 for (int j = 0; j < BucketsWide; j++)
                 {
-                    if (Buckets[j, i].ColorType >= 0 && Buckets[j, i].ColorType < 3)
+                    if (Buckets[j, i].ColorType >= 0 && Buckets[j, i].ColorType < Constants.NumSlimeColors)
                     {
                         Totals[Buckets[j, i].ColorType]++;
                     }
@@ -328,7 +328,7 @@ namespace ExplodingSlimePainter
                 ObjectRecord record = ItObjectsPair.Value;
 
                 // clear the sums
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Constants.NumSlimeColors; i++)
                 {
                     record.ColorSums[i] = 0;
                 }
@@ -337,7 +337,7 @@ namespace ExplodingSlimePainter
                 foreach(Point BucketIndex in record.BucketList)
                 {
                     int colorIndex = Buckets[BucketIndex.X, BucketIndex.Y].ColorType;
-                    if (colorIndex >= 0 && colorIndex < 3)
+                    if (colorIndex >= 0 && colorIndex < Constants.NumSlimeColors)
                     {
                         record.ColorSums[colorIndex]++;
                     }
@@ -353,7 +353,7 @@ namespace ExplodingSlimePainter
                 record.QuorumColorIndex = -1;
                 // Strict > means a tie keeps the lower colour index.
                 int QuorumMaxColorCount = 0;
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Constants.NumSlimeColors; i++)
                 {
                     if (record.ColorSums[i] >= ThresholdMin && record.ColorSums[i] > QuorumMaxColorCount)
                     {

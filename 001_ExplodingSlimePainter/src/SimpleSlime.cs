@@ -63,15 +63,15 @@ namespace ExplodingSlimePainter
             // Each slime starts airborne between 400 and 1000 and falls under gravity in Tick.
             z = (float)WorldManager.GetRangedRandom(400.0f, 1000.0);
 
-            BobMagnitude = WorldManager.GetCenteredRandom(1.0, 0.2);
+            BobMagnitude = WorldManager.GetCenteredRandom(Constants.SlimeJiggleAmount, Constants.SlimeJiggleAmountVar);
 
-            BobRate = WorldManager.GetCenteredRandom(12.0, 2.0);
+            BobRate = WorldManager.GetCenteredRandom(Constants.SlimeJiggleRate, Constants.SlimeJiggleRateVar);
             BobPhase = WorldManager.GetRangedRandom(0.0, Math.PI);
             CurrentBob = BobPhase;
             JustSpawned = true;
 
-            SpriteRadius = 0.5f;
-            collisionRadius = 32;
+            SpriteRadius = Constants.SphereEnemyRadius;
+            collisionRadius = Constants.SphereEnemyCollisionRadius;
             FootRadiusScale = 0.64f;
 
             Velocity = Vector2.Zero;
@@ -99,7 +99,7 @@ namespace ExplodingSlimePainter
             dead = true;
             WorldManager.CurrentAliveSlimes--;
 
-            deathTimer = 0.1f;
+            deathTimer = Constants.SimpleEnemyExplodeDuration;
 
            
             Globals.SlimeDeaths[WorldManager.Rnd.Next(Globals.SlimeDeaths.Count)].Play();
@@ -113,12 +113,12 @@ namespace ExplodingSlimePainter
                     // total; otherwise the player touched gets 100.
                     if (wasKicked)
                     {
-                        KickingCharacter.PlayerScore += 100.0f;
-                        KickingCharacter.PlayerScore += 50.0f;
+                        KickingCharacter.PlayerScore += Constants.Score_SlimeKilled;
+                        KickingCharacter.PlayerScore += Constants.Score_SlimeKickedBonus;
                     }
                     else
                     {
-                        e2.PlayerScore += 100.0f;
+                        e2.PlayerScore += Constants.Score_SlimeKilled;
                     }
                 }
             }
@@ -173,29 +173,29 @@ namespace ExplodingSlimePainter
             {
                 // Kick influence ramps from 0 to 1 over 2 seconds, then kick state ends.
                 double d = TimeSpentAlive - LastKickTime;
-                InterpOfBobSpeedoInfluence = (float)d / 2.0f;
+                InterpOfBobSpeedoInfluence = (float)d / Constants.KickedSuperchageTime;
                 if (InterpOfBobSpeedoInfluence > 1.0f)
                     wasKicked = false;
             }
 
-            double squashX = 0.05f;
-            double squashY = 0.05f;
+            double squashX = Constants.SlimeIdleAmountMultiplier;
+            double squashY = Constants.SlimeIdleAmountMultiplier;
 
-            double NewBobRateTarget = BobRate*1.0;
+            double NewBobRateTarget = BobRate * Constants.SlimeIdleRateMultiplier;
             if (IsMoving() == true)
             {
-                squashX = 0.15f * Math.Min(Math.Abs(NormalizedDirection.X), 1.0f);
-                squashY = 0.30f * Math.Min(Math.Abs(NormalizedDirection.Y), 1.0f);
+                squashX = Constants.SlimeMovingAmountMultiplier * Math.Min(Math.Abs(NormalizedDirection.X), 1.0f);
+                squashY = Constants.SlimeMovingAmountMultiplier * Constants.SlimeJiggleAmountYBias * Math.Min(Math.Abs(NormalizedDirection.Y), 1.0f);
 
-                NewBobRateTarget = BobRate * 1.5;
+                NewBobRateTarget = BobRate * Constants.SlimeMovingRateMultiplier;
             }
 
             // A kick overrides the moving squash; the landing ping below overrides both.
             if(wasKicked)
             {
-                squashX = MathHelper.Lerp(0.2f, 0.05f, InterpOfBobSpeedoInfluence);
-                squashY = 2.0f * MathHelper.Lerp(0.2f, 0.05f, InterpOfBobSpeedoInfluence);
-                NewBobRateTarget = BobRate * MathHelper.Lerp(3.0f, 1.0f, InterpOfBobSpeedoInfluence);
+                squashX = MathHelper.Lerp(Constants.SlimeKickedAmountMultiplier, Constants.SlimeIdleAmountMultiplier, InterpOfBobSpeedoInfluence);
+                squashY = Constants.SlimeJiggleAmountYBias * MathHelper.Lerp(Constants.SlimeKickedAmountMultiplier, Constants.SlimeIdleAmountMultiplier, InterpOfBobSpeedoInfluence);
+                NewBobRateTarget = BobRate * MathHelper.Lerp(Constants.SlimeKickedRateMultiplier, Constants.SlimeIdleRateMultiplier, InterpOfBobSpeedoInfluence);
             }
 
             #region Ping once after impact from a fall
@@ -209,10 +209,10 @@ namespace ExplodingSlimePainter
                     // normal.
                     double PingAmount = (TimeToReturnFromPing - ElapsedTimeFromImpact) / TimeToReturnFromPing;
 
-                    squashX = MathHelper.Lerp(0.05f, 0.2f, (float)(PingAmount*PingAmount));
-                    squashY = MathHelper.Lerp(0.05f, 0.2f, (float)(PingAmount * PingAmount));
+                    squashX = MathHelper.Lerp(Constants.SlimeIdleAmountMultiplier, Constants.SlimeBounceAmountMultiplier, (float)(PingAmount*PingAmount));
+                    squashY = MathHelper.Lerp(Constants.SlimeIdleAmountMultiplier, Constants.SlimeBounceAmountMultiplier, (float)(PingAmount * PingAmount));
 
-                    NewBobRateTarget = BobRate * MathHelper.Lerp(1.0f, 4.0f, (float)(PingAmount * PingAmount));
+                    NewBobRateTarget = BobRate * MathHelper.Lerp(Constants.SlimeIdleRateMultiplier, Constants.SlimeBounceRateMultiplier, (float)(PingAmount * PingAmount));
                 }
             }
             #endregion
@@ -288,22 +288,22 @@ namespace ExplodingSlimePainter
                 {
                     // Kicked slimes only decelerate, losing about 2*dt of their speed each frame,
                     // and skip wandering AI.
-                    this.Velocity = this.Velocity - (Velocity * 2.0f * (float)dt);
+                    this.Velocity = this.Velocity - (Velocity * Constants.KickVelocityDecayRate * (float)dt);
                     return;
                 }
 
                 ThinkTimer -= dt;
                 if (ThinkTimer < 0.0)
                 {
-                    ThinkTimer = Constants.SlimeThinkTime + WorldManager.Rnd.NextDouble() * 1.0;
-                    MoveTimer = 0.5 + WorldManager.Rnd.NextDouble() * 0.3f;
+                    ThinkTimer = Constants.SlimeThinkTime + WorldManager.Rnd.NextDouble() * Constants.SlimeThinkTimeVariance;
+                    MoveTimer = Constants.SlimeMoveTime + WorldManager.Rnd.NextDouble() * Constants.SlimeMoveTimeVariance;
 
                     if (!wasWoken)
                     {
                         // Next(-10, 10) excludes 10, so components range from -1.0 to 0.9 and the
                         // wander is slightly biased toward negative directions.
                         Vector2 velocityUnnormalized = new Vector2(WorldManager.Rnd.Next(-10, 10) * 0.1f, WorldManager.Rnd.Next(-10, 10) * 0.1f);
-                        this.Velocity = velocityUnnormalized * 120.0f;
+                        this.Velocity = velocityUnnormalized * Constants.SlimeMoveSpeed;
                     }
                 }
 

@@ -25,17 +25,17 @@ namespace ExplodingSlimePainter
         /// </summary>
         public static void SpawnExplosion(float x, float y, Color color, int colorType)
         {
-            int NumToSpawn = 10;
+            int NumToSpawn = Constants.SlimeExplodeCount;
             for (int i = 0; i < NumToSpawn; i++)
             {
                 float DurationNormal = (float)(WorldManager.Rnd.NextDouble());
-                float Duration = 0.1f + DurationNormal * 0.5f;
+                float Duration = Constants.SlimeExplodeDuration + DurationNormal * Constants.SlimeExplodeDurationVar;
                 float DistanceNormal = (float)(WorldManager.Rnd.NextDouble());
-                float Distance = 32.0f + DistanceNormal * 35.0f;
+                float Distance = Constants.SlimeExplodeRadius + DistanceNormal * Constants.SlimeExplodeRadiusVar;
                 // Longer blobs rise higher: Duration 0.1..0.6 maps to height about 13..80.
                 float HeightVariation = Duration / 0.6f;
-                float ActualHeight = 80 * HeightVariation;
-                float Radii = 12.0f + (float)(WorldManager.Rnd.NextDouble()) * 12.0f;
+                float ActualHeight = Constants.SlimeExplodeHeight * HeightVariation;
+                float Radii = Constants.SlimeBallRadius + (float)(WorldManager.Rnd.NextDouble()) * Constants.SlimeBallRadiusVar;
 
                 Slimesplosion s = new Slimesplosion();
                 s.Init(x, y, color, colorType, Duration, ActualHeight, Radii);

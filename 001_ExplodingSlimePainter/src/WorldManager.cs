@@ -61,8 +61,7 @@ namespace ExplodingSlimePainter
 
         /// <summary>
         /// Drops every entity, the old collision state and the slime count before the level is
-        /// loaded, so nothing from the previous round stays registered. The 150 here is a separate
-        /// literal from Constants.TotalTime.
+        /// loaded, so nothing from the previous round stays registered.
         /// </summary>
         public static void Reset()
         {
@@ -71,7 +70,7 @@ namespace ExplodingSlimePainter
             EntitiesToRemove.Clear();
             EntitiesToAdd.Clear();
             LoadWorld("Level");
-            TimeRemaining = 150.0f;
+            TimeRemaining = Constants.TotalTime;
             CurrentAliveSlimes = 0;
         }
 
@@ -359,7 +358,7 @@ namespace ExplodingSlimePainter
         private static TerrainCell[] Terrain;
 
         public static int CurrentAliveSlimes = 0;
-        public static float TimeRemaining = 150.0f;
+        public static float TimeRemaining = Constants.TotalTime;
 
         /// <summary>
         /// Path is relative to the working directory; XmlDocument.Load throws if the file is
