@@ -135,7 +135,7 @@ namespace ExplodingSlimePainter
         /// </summary>
         public virtual bool IsInvulnerableTo(BaseEntity e)
         {
-            if ((e as UpgradeEntity) != null)
+            if (e is UpgradeEntity)
                 return true;
             return false;
         }
@@ -165,10 +165,9 @@ namespace ExplodingSlimePainter
             if(HasShadow && Visible && (MySprite!=null))
             {
                 Vector2 ShadowPosition = GetShadowPosition();
-                Vector2 Scale = SpriteScale2D;
                 // The shadow shrinks as z rises. At z=40 or below it keeps 90% of the scale; at
                 // z=400 or above it has zero size.
-                Scale = Vector2.Lerp(SpriteScale2D, Vector2.Zero, MathHelper.Clamp(z / 400.0f, 0.1f, 1.0f));
+                Vector2 Scale = Vector2.Lerp(SpriteScale2D, Vector2.Zero, MathHelper.Clamp(z / 400.0f, 0.1f, 1.0f));
                 foreach (AnimatedSprite Sprite in MySpriteList)
                 {
                     Sprite.Draw(SB, ShadowPosition, DrawingAngle, SpriteRadius, IxsaTix.ColorEx.TransparentBlack20, false, Scale, Matrix.Identity, false);

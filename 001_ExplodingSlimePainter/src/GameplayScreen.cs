@@ -51,8 +51,6 @@ namespace ExplodingSlimePainter
                 float RangeX = 0.05f, RangeY = 0.05f;
                 float speed = 12f;
 
-                float RunningSpeed = speed;
-
                 Color BodyColor = c;
                 Vector2 BodyPos;
                 Vector2 BodyScale;
@@ -68,7 +66,7 @@ namespace ExplodingSlimePainter
 
                 // CurrentBob advances by a fixed 1/60 s step per drawn selected item rather than
                 // by real frame time, so the bob speed follows the draw rate.
-                CurrentBob += TimeDelta * RunningSpeed;
+                CurrentBob += TimeDelta * speed;
 
                 // Squash and stretch run out of phase, so width and height each vary by 5% around
                 // 0.35, about 0.3325 to 0.3675.
@@ -129,9 +127,8 @@ namespace ExplodingSlimePainter
                 UIHelper.End();
 
                 // The menu position is set on every draw, so it follows any change to MyX or MyY.
-                float myOriginalY = MyY + MyPadding;
                 MyMenu.DisplayX = MyX + MyPadding;
-                MyMenu.DisplayY = myOriginalY;
+                MyMenu.DisplayY = MyY + MyPadding;
                 MyMenu.Draw(gameTime);
 
             }

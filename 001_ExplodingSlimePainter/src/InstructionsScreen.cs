@@ -43,10 +43,10 @@ namespace ExplodingSlimePainter
 
             // The text box fills 55% of the screen width and 85% of the height, centered. On
             // 1280x720 that gives 704x612 at (288, 54).
-            float Width = (float)SharedGlobals.ScreenWidth * 0.55f;
-            float Height = (float)SharedGlobals.ScreenHeight * 0.85f;
-            float X = ((float)SharedGlobals.ScreenWidth - Width) * 0.5f;
-            float Y = ((float)SharedGlobals.ScreenHeight - Height) * 0.5f;
+            float Width = SharedGlobals.ScreenWidth * 0.55f;
+            float Height = SharedGlobals.ScreenHeight * 0.85f;
+            float X = (SharedGlobals.ScreenWidth - Width) * 0.5f;
+            float Y = (SharedGlobals.ScreenHeight - Height) * 0.5f;
             MyMessage.DrawBoxed(X, Y, Width, Height);
             UIHelper.End();
         }

@@ -81,7 +81,7 @@ namespace ExplodingSlimePainter
         }
         public override bool IsInvulnerableTo(BaseEntity e)
         {
-            return base.IsInvulnerableTo(e) || (e as Slimesplosion )!=null;
+            return base.IsInvulnerableTo(e) || e is Slimesplosion;
         }
         /// <summary>
         /// The dead flag makes this run once, so the alive count, sound and splash happen a single
@@ -340,7 +340,7 @@ namespace ExplodingSlimePainter
 
                 Vector2 BaseCenter = GetScreenSpacePosition();
 
-                SmoothedEyeDir = MathHelper.Lerp(SmoothedEyeDir, (float)Math.Sign( NormalizedDirection.X), 0.2f);
+                SmoothedEyeDir = MathHelper.Lerp(SmoothedEyeDir, Math.Sign( NormalizedDirection.X), 0.2f);
                 for (int IdxEyeball = 0; IdxEyeball < 2; IdxEyeball++)
                 {
                     const float PixelsToLookAhead = 10f;
@@ -350,7 +350,7 @@ namespace ExplodingSlimePainter
                     Vector2 EyeballPosition = BaseCenter;
 
                     EyeballPosition.X -= 7;
-                    float offsetX = (float)(sep) * (float)((IdxEyeball * 2) - 1);
+                    float offsetX = sep * ((IdxEyeball * 2) - 1);
                     EyeballPosition.X += (offsetX+EyeLookAhead);
                     EyeballPosition.Y += down;
 

@@ -118,7 +118,7 @@ namespace ExplodingSlimePainter
                 // width for both.
                 Texture2D splat = (ColorType % 2 == 0) ? Globals.Splatter1 : Globals.Splatter2;
                 SB.Draw(splat, ScreenPos, null, MyColor, Velocity.X * 5, 
-                    Vector2.One * (float)Globals.Splatter1.Width / 2,
+                    Vector2.One * Globals.Splatter1.Width / 2,
                     CurrentSize * 2,
                     SpriteEffects.None, 0);
             }

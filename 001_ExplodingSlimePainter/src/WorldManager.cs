@@ -213,11 +213,9 @@ namespace ExplodingSlimePainter
         /// <summary>
         /// Subtracts the camera offset; e.g. world X 500 with ViewX 300 gives screen X 200.
         /// </summary>
-        public static Vector2 ToScreenSpace( float a, float b )
+        public static Vector2 ToScreenSpace( float x, float y )
         {
-            float x = a - ViewX;
-            float y = b - ViewY;
-            return new Vector2( x, y );
+            return new Vector2( x - ViewX, y - ViewY );
         }
 
         public static Vector2 ToScreenSpace( BaseEntity E )

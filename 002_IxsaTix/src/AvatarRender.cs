@@ -263,7 +263,7 @@ namespace IxsaTix
         
         private void UpdateCamera(GameTime gameTime)
         {
-            view = Matrix.CreateLookAt(new Vector3(0f, 0.9f, this.cameraDistance), new Vector3(0f, 0.9f, (0f - 1f)), Vector3.Up);
+            view = Matrix.CreateLookAt(new Vector3(0f, 0.9f, this.cameraDistance), new Vector3(0f, 0.9f, -1f), Vector3.Up);
         }
         
         public void Update(GameTime gameTime)
